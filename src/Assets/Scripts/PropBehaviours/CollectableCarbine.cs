@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CollectableCarbineBehaviour : MultiPartCollectable
+{
+    public CollectableCarbineBehaviour() : base(PropPrototypeId.CollectableCarbine)
+    {
+
+    }
+}

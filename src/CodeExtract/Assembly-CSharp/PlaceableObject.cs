@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public class PlaceableObject : MonoBehaviour
+{
+   public string placeableName = "default object";
+   public PlacementTargetProvider.PlacementTypes placedOn;
+
+   private List<PlaceableObject> currentlyCollidingWith;
+
+   public bool isPlaced;
+}

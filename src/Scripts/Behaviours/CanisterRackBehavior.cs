@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CanisterRackBehavior : RefreshableLootBehavior
+{
+    public CanisterRackBehavior() : base(PropPrototypeId.CanisterRack)
+    {
+
+    }
+}

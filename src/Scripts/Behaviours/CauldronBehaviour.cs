@@ -1,0 +1,37 @@
+using UnityEngine;
+using UnityEngine.UIElements;
+
+public class CauldronBehaviour : PropBehaviour, IAmMovable, TooltipProvider
+{
+    public CauldronBehaviour() : base(PropPrototypeId.Cauldron)
+    {
+    }
+
+    public PropHandle GetHandle()
+    {
+        return this.propHandle;
+    }
+
+    public override TooltipElement createTooltip()
+    {
+        TooltipElement result = base.createTooltip();
+        this.addActiveStatusTooltip(result);
+        this.addFluidOnlyNeedTooltip(result, true);
+        return result;
+    }
+
+    public unsafe override void updateTooltip(TooltipElement tooltip)
+    {
+        base.updateTooltip(tooltip);
+        this.updateFluidOnlyNeedTooltip(tooltip);
+        Node* node = this.propHandle.p->getNode(0).p;
+        tooltip.Q<StatusElement>("satisfied", null).status = (node->satisfied ? "Active" : "Inactive");
+        tooltip.Q<StatusElement>("satisfied", null).SetCorrectness(node->satisfied);
+    }
+
+    public GameObject GetGameObject()
+    {
+        return this.gameObject;
+    }
+
+}

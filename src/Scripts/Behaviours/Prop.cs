@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class BoxCrateBehavior : OpenableBehavior
+{
+    public BoxCrateBehavior() : base(PropPrototypeId.BoxCrate)
+    {
+
+    }
+}

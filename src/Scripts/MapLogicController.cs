@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UIElements;
+
+public class PlayerHudController : MonoBehaviour
+{
+    public VisualElement rootVisualElement;
+
+    void Awake()
+    {
+        rootVisualElement = GameObject.FindObjectOfType<ScreenUIHolder>().GetComponent<UIDocument>().rootVisualElement;
+    }
+}
