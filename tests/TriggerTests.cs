@@ -22,7 +22,7 @@ public class TriggerTests : Scene
 
     [Theory]
     [InlineData(ResearchId.Biology, 100, 0, false)]
-    [InlineData(ResearchId.Base, 5, 1, false)]
+    [InlineData(ResearchId.Base, 20, 1, false)]
     [InlineData(ResearchId.Base, 100, 2, true)]
     public void UpdateShowsLockedCantAffordOrAvailable(ResearchId research, int obtainium, int state, bool verbEnabled)
     {

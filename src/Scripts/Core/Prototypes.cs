@@ -68,21 +68,3 @@ public static class PropPrototypes
         tooltip.addLine("research", "Research", research.ToString());
     }
 }
-
-public struct Recipe
-{
-    public int cost;
-}
-
-public class InventoryItemPrototype
-{
-    public Recipe recipe;
-}
-
-public static class InventoryItemPrototypes
-{
-    public static readonly Dictionary<InventoryItemPrototypeId, InventoryItemPrototype> instance = new()
-    {
-        [InventoryItemPrototypeId.Obtainium] = new() { recipe = new Recipe { cost = 10 } },
-    };
-}

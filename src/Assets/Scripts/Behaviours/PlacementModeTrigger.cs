@@ -45,8 +45,8 @@ public class PlacementModeTrigger : MonoBehaviour, IInteractable, TooltipProvide
     void Update()
     {
         World world = SystemHolder.instance.world;
-        var recipe = InventoryItemPrototypes.instance[InventoryItemPrototypeId.Obtainium].recipe;
-        int state = !world.data.researchData.getUnlocked(this.enablingResearch) ? 0 : (world.data.inventory.getCount(InventoryItemPrototypeId.Obtainium) >= recipe.cost? 2 : 1);
+        int craftCost = PropPrototypes.instance[this.whatToPlace].craftCost;
+        int state = !world.data.researchData.getUnlocked(this.enablingResearch) ? 0 : (world.data.inventory.getCount(InventoryItemPrototypeId.Obtainium) >= craftCost? 2 : 1);
         this.SetState(state);
     }
 
