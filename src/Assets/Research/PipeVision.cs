@@ -151,12 +151,12 @@ public class PipeVisionRenderPass : ScriptableRenderPass
 				}
                 if (anyConnections)
 					{
-						var a = (Vector3)prop->position;
-						var b = Quaternion.Euler((Vector3)prop->eulerRotation);
-						PropBounds c = PropPrototypes.instance[prop->prototypeId].bounds;
+						Vector3 propPosition = prop->position;
+						Quaternion propRotation = Quaternion.Euler(prop->eulerRotation);
+						PropBounds bounds = PropPrototypes.instance[prop->prototypeId].bounds;
 
 
-                        this.pipesBatch.drawPropBounds(a, b, c, Color.aquamarine);
+                        this.pipesBatch.drawPropBounds(propPosition, propRotation, bounds, Color.aquamarine);
 					}
             }
             
@@ -274,23 +274,22 @@ public class PipeVisionRenderPass : ScriptableRenderPass
             Vector3 v6 = pos + rot * new Vector3(bounds.xMin, bounds.yMax, bounds.zMin);
             Vector3 v7 = pos + rot * new Vector3(bounds.xMin, bounds.yMax, bounds.zMax);
 
-            Color C = color;
-            float S = 3;
+            float widthInPx = 3;
             {
-                strokeLineWorld(v0, v1, S, C);
-                strokeLineWorld(v1, v3, S, C);
-                strokeLineWorld(v3, v2, S, C);
-                strokeLineWorld(v2, v0, S, C);
+                strokeLineWorld(v0, v1, widthInPx, color);
+                strokeLineWorld(v1, v3, widthInPx, color);
+                strokeLineWorld(v3, v2, widthInPx, color);
+                strokeLineWorld(v2, v0, widthInPx, color);
 
-                strokeLineWorld(v0, v4, S, C);
-                strokeLineWorld(v1, v5, S, C);
-                strokeLineWorld(v2, v6, S, C);
-                strokeLineWorld(v3, v7, S, C);
+                strokeLineWorld(v0, v4, widthInPx, color);
+                strokeLineWorld(v1, v5, widthInPx, color);
+                strokeLineWorld(v2, v6, widthInPx, color);
+                strokeLineWorld(v3, v7, widthInPx, color);
 
-                strokeLineWorld(v4, v6, S, C);
-                strokeLineWorld(v6, v7, S, C);
-                strokeLineWorld(v5, v7, S, C);
-                strokeLineWorld(v4, v5, S, C);
+                strokeLineWorld(v4, v6, widthInPx, color);
+                strokeLineWorld(v6, v7, widthInPx, color);
+                strokeLineWorld(v5, v7, widthInPx, color);
+                strokeLineWorld(v4, v5, widthInPx, color);
             }
 
             // solid faces

@@ -98,15 +98,15 @@ public class PlatformBehaviour: PropBehaviour
         {
             Prop* next_lower = getLowerPlatform(me, next_next);
 
-            Vector3 meBack = (Vector3)next->position;
-            Vector3 nextFront = (Vector3)me->position;
+            Vector3 meBack = next->position;
+            Vector3 nextFront = me->position;
             float meCutOff = 0.5f;
             float nextCutOff = 0.5f;
 
-            Vector3 meBackDirNorm = ((Vector3)me->position - meBack);
+            Vector3 meBackDirNorm = (me->position - meBack);
             meBackDirNorm.y = 0;
             meBackDirNorm.Normalize();
-            Vector3 nextFrontDirNorm = ((Vector3)meBack - (Vector3)me->position);
+            Vector3 nextFrontDirNorm = (meBack - me->position);
             nextFrontDirNorm.y = 0;
             nextFrontDirNorm.Normalize();
 
@@ -128,7 +128,7 @@ public class PlatformBehaviour: PropBehaviour
             this.strip.transform.localScale = new Vector3(1f, 1f, Vector3.Distance(nextFront, meBack));
         }
 
-        Quaternion rot = Quaternion.LookRotation((Vector3)lower->position - (Vector3)me->position);
+        Quaternion rot = Quaternion.LookRotation(lower->position - me->position);
         Vector3 landingRotation = this.landing.transform.eulerAngles;
         landingRotation.y = rot.eulerAngles.y;
         this.landing.transform.eulerAngles = landingRotation;
