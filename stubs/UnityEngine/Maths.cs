@@ -103,7 +103,3 @@ public static class Time
     static readonly Stopwatch clock = Stopwatch.StartNew();
     public static double realtimeSinceStartupAsDouble => clock.Elapsed.TotalSeconds;
 }
-
-public class GraphicsBuffer
-{
-}

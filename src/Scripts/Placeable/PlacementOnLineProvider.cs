@@ -1,5 +1,4 @@
 using UnityEngine;
-using static UnityEngine.GraphicsBuffer;
 
 public class PlacementOnLineProvider : PlacementTargetProvider
 {
@@ -11,8 +10,7 @@ public class PlacementOnLineProvider : PlacementTargetProvider
         Vector3 direction = end.position - start.position;
         float hitLineProgress = Vector3.Dot(hitPoint - start.position, direction) / Vector3.Dot(direction, direction);
         hitLineProgress = Mathf.Clamp01(hitLineProgress);
-        Vector3 finalPosition = start.position + direction * hitLineProgress;
-        return finalPosition;
+        return start.position + direction * hitLineProgress;
     }
 
 }

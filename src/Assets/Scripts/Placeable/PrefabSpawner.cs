@@ -13,7 +13,7 @@ public class PrefabSpawner : MonoBehaviour
         {
             for (int i = 0; i < quantityOfEach; i++)
             {
-                GameObject pre = Instantiate(p, transform, true);
+                Instantiate(p, transform, true);
             }
 
         }

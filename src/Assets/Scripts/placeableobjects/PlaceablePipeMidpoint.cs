@@ -7,7 +7,6 @@ public class PlaceablePipeMidpoint : PlaceableNodeBody
    public Collider[] GetColliding()
    { 
        SphereCollider coll = this.GetComponent<SphereCollider>();
-       Collider[] colliderList = Physics.OverlapSphere(coll.transform.TransformPoint(coll.center), coll.radius);
-       return colliderList;
+       return Physics.OverlapSphere(coll.transform.TransformPoint(coll.center), coll.radius);
    }
 }
