@@ -1,5 +1,5 @@
 // Plays the engine's part for one small scene: makes what a scene would hold, runs frames,
-// plays the player's part and prints what each job gave back.
+// plays the player's part and prints what each script gave back.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -59,23 +59,23 @@ for (int frame = 0; frame < 12; frame++)
 }
 selector.SkipToMode(add<PipeVisionInteractionMode>());
 camera.Render();
-say($"1. Pipe-Vision {pipeVision.enabled} drew: {string.Join(", ", camera.drawn.Select(d => d is DrawnMesh m ? m.vertices.Length / 36 + " vertices" : d))}");
+say($"Pipe-Vision {pipeVision.enabled} drew: {string.Join(", ", camera.drawn.Select(d => d is DrawnMesh m ? m.vertices.Length / 36 + " vertices" : d))}");
 trigger.GetPrimaryVerb(out string verb, out bool verbEnabled, out _);
-say($"2. Trigger shows {shown(trigger.cantAffordGameObject, trigger.availableObject)}; {verb} {verbEnabled}; costs {trigger.createTooltip().Q<StatusElement>("cost").status}");
+say($"Trigger shows {shown(trigger.cantAffordGameObject, trigger.availableObject)}; {verb} {verbEnabled}; costs {trigger.createTooltip().Q<StatusElement>("cost").status}");
 trigger.Interact(null);
 camera.Render();
-say($"   Now {selector.currentMode.GetEnglishName()}; Pipe-Vision {pipeVision.enabled}, drawn {camera.drawn.Count}");
-say($"3. Strip at {platforms[0].strip.transform.position}, {platforms[0].strip.transform.localScale.z:0.##} long; landing at {platforms[0].landing.transform.eulerAngles.y}°; last strip {platforms[1].strip.activeSelf}");
+say($"Now {selector.currentMode.GetEnglishName()}; Pipe-Vision {pipeVision.enabled}, drawn {camera.drawn.Count}");
+say($"Strip at {platforms[0].strip.transform.position}, {platforms[0].strip.transform.localScale.z:0.##} long; landing at {platforms[0].landing.transform.eulerAngles.y}°; last strip {platforms[1].strip.activeSelf}");
 foreach (PropBehaviour vat in vats)
 {
     TooltipElement tooltip = vat.createTooltip();
     vat.updateTooltip(tooltip);
-    say($"4. {tooltip.title}: {tooltip.Q<StatusElement>("satisfied").status}, fluid {tooltip.Q<StatusElement>("fluidNeed").status}; handle ok {systems.syncer.propSyncer.tryGet(((IAmMovable)vat).GetHandle()) == vat}");
+    say($"{tooltip.title}: {tooltip.Q<StatusElement>("satisfied").status}, fluid {tooltip.Q<StatusElement>("fluidNeed").status}; handle ok {systems.syncer.propSyncer.tryGet(((IAmMovable)vat).GetHandle()) == vat}");
 }
-say($"5. Broken pipe shows pipe {shown(brokenPipe.pipeObjects)}");
-say($"6. {string.Join(", ", loot.Select(l => $"{l.prototypeId} at {l.transform.position}"))}");
-say($"7. On the line {line.GetPlacementPosition(new Vector3(4, 3, 0))} {line.GetPlacementPosition(new Vector3(14, 0, 0))}; plain {line.end.GetComponent<PlacementTargetProvider>().GetPlacementPosition(new Vector3(1, 2, 3))}; buildings allowed {line.CanNeededBePlacedHere(PlacementTypes.Buildings)}");
-say($"8. Midpoint collides with {string.Join(" ", midpoint.GetColliding().Select(c => c.gameObject.name))}");
+say($"Broken pipe shows pipe {shown(brokenPipe.pipeObjects)}");
+say($"{string.Join(", ", loot.Select(l => $"{l.prototypeId} at {l.transform.position}"))}");
+say($"On the line {line.GetPlacementPosition(new Vector3(4, 3, 0))} {line.GetPlacementPosition(new Vector3(14, 0, 0))}; plain {line.end.GetComponent<PlacementTargetProvider>().GetPlacementPosition(new Vector3(1, 2, 3))}; buildings allowed {line.CanNeededBePlacedHere(PlacementTypes.Buildings)}");
+say($"Midpoint collides with {string.Join(" ", midpoint.GetColliding().Select(c => c.gameObject.name))}");
 spawner.Generate();
-say($"9. Spawner holds {shown(Enumerable.Range(0, spawner.transform.childCount).Select(i => spawner.transform.GetChild(i).gameObject).ToArray())}");
-say($"10. HUD root is the screen's {hud.rootVisualElement == document.rootVisualElement}");
+say($"Spawner holds {shown(Enumerable.Range(0, spawner.transform.childCount).Select(i => spawner.transform.GetChild(i).gameObject).ToArray())}");
+say($"HUD root is the screen's {hud.rootVisualElement == document.rootVisualElement}");
